@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace TLS
+{
+	public partial class App : Application
+	{
+	}
+}
