@@ -40,11 +40,10 @@ namespace TLS
 		}
 
 		/// <summary>
-		/// The registered name differs from the CLR property name; bindings reach it through the
-		/// CLR wrapper.
+		/// Registered under the name of its CLR wrapper, which is the name that bindings look up.
 		/// </summary>
 		public static readonly DependencyProperty IterationsPerSecondProperty =
-			DependencyProperty.Register("OperationsPerSecond", typeof(int), typeof(TestInfo), new PropertyMetadata(0));
+			DependencyProperty.Register("IterationsPerSecond", typeof(int), typeof(TestInfo), new PropertyMetadata(0));
 		public int IterationsPerSecond
 		{
 			get { return (int)GetValue(IterationsPerSecondProperty); }
@@ -52,7 +51,7 @@ namespace TLS
 		}
 
 		public static readonly DependencyProperty IterationsPerSecondPerCoreProperty =
-			DependencyProperty.Register("OperationsPerSecondPerCore", typeof(int), typeof(TestInfo), new PropertyMetadata(0));
+			DependencyProperty.Register("IterationsPerSecondPerCore", typeof(int), typeof(TestInfo), new PropertyMetadata(0));
 		public int IterationsPerSecondPerCore
 		{
 			get { return (int)GetValue(IterationsPerSecondPerCoreProperty); }

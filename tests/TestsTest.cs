@@ -1,6 +1,9 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
+
+using System.Windows;
 
 using Xunit;
 
@@ -40,6 +43,15 @@ namespace TLS.Tests
 			foreach (TestInfo info in TestInfo.Tests)
 			{
 				Assert.Equal(info.Type, info.Create().GetType());
+			}
+		}
+
+		[Fact]
+		public void Results_AreRegisteredUnderTheNamesThatBindingsRead()
+		{
+			foreach (FieldInfo field in typeof(TestInfo).GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.FieldType == typeof(DependencyProperty)))
+			{
+				Assert.Equal(field.Name, ((DependencyProperty)field.GetValue(null)).Name + "Property");
 			}
 		}
 
