@@ -43,6 +43,7 @@ namespace TLS
 			_UIContext = SynchronizationContext.Current;
 
 			btnStop.Click += btnStop_Click;
+			CommandBindings.Add(new CommandBinding(Command.Break, (s, e) => Break()));
 
 			// Polls progress every 100 ms on a pool thread, starting immediately.
 			Timer = new Timer(Timer_Tick, null, 0, 100);
