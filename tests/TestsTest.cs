@@ -59,12 +59,10 @@ namespace TLS.Tests
 		public void Blocking_FinishesBeforeRunReturnsOnTheCallingThread()
 		{
 			TestBase test = Create("Blocking");
-			int finishedOn = 0;
-			test.Finished += (s, e) => finishedOn = Thread.CurrentThread.ManagedThreadId;
 
-			test.Run();
-
-			Assert.Equal(Thread.CurrentThread.ManagedThreadId, finishedOn);
+			// The calling thread only waits once Run returns, so Finished raised on it was raised
+			// inside Run.
+			Assert.Equal(Thread.CurrentThread.ManagedThreadId, RunToEnd(test));
 			Assert.Equal(test.TotalWork - 1, test.Done);
 		}
 
