@@ -57,14 +57,13 @@ namespace TLS
 			}
 		}
 
-		private int IterationsPerSecond
+		private long IterationsPerSecond
 		{
-			// Example: 800,000,000 done in 4 s gives 200,000,000. Values above int range overflow
-			// the cast.
-			get { return (int)(TestBase.Done / (_Finish - _Start).TotalSeconds); }
+			// Example: 800,000,000 done in 4 s gives 200,000,000.
+			get { return (long)(TestBase.Done / (_Finish - _Start).TotalSeconds); }
 		}
 
-		private int IterationsPerSecondPerCore
+		private long IterationsPerSecondPerCore
 		{
 			get
 			{

@@ -27,6 +27,10 @@ namespace TLS
 
 		public void Run()
 		{
+			// Cleared once here, before any worker starts, so a stop requested during the run
+			// holds.
+			Glob.Stop = false;
+
 			// A blocking test runs on the calling thread, which is the UI thread, so the window
 			// freezes until it ends.
 			if (Block)
@@ -70,9 +74,6 @@ namespace TLS
 
 			try
 			{
-				// Each worker clears the flag as it starts, so a stop requested before that point
-				// is lost.
-				Glob.Stop = false;
 				// Runs repetitions times factor iterations per thread, or fewer once Stop is set.
 				for (long j = Glob.Repetitions * Factor, i = 0; i < j && !Glob.Stop; i++)
 				{

@@ -43,18 +43,18 @@ namespace TLS
 		/// Registered under the name of its CLR wrapper, which is the name that bindings look up.
 		/// </summary>
 		public static readonly DependencyProperty IterationsPerSecondProperty =
-			DependencyProperty.Register("IterationsPerSecond", typeof(int), typeof(TestInfo), new PropertyMetadata(0));
-		public int IterationsPerSecond
+			DependencyProperty.Register("IterationsPerSecond", typeof(long), typeof(TestInfo), new PropertyMetadata(0L));
+		public long IterationsPerSecond
 		{
-			get { return (int)GetValue(IterationsPerSecondProperty); }
+			get { return (long)GetValue(IterationsPerSecondProperty); }
 			set { SetValue(IterationsPerSecondProperty, value); }
 		}
 
 		public static readonly DependencyProperty IterationsPerSecondPerCoreProperty =
-			DependencyProperty.Register("IterationsPerSecondPerCore", typeof(int), typeof(TestInfo), new PropertyMetadata(0));
-		public int IterationsPerSecondPerCore
+			DependencyProperty.Register("IterationsPerSecondPerCore", typeof(long), typeof(TestInfo), new PropertyMetadata(0L));
+		public long IterationsPerSecondPerCore
 		{
-			get { return (int)GetValue(IterationsPerSecondPerCoreProperty); }
+			get { return (long)GetValue(IterationsPerSecondPerCoreProperty); }
 			set { SetValue(IterationsPerSecondPerCoreProperty, value); }
 		}
 	}

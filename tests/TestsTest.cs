@@ -110,7 +110,7 @@ namespace TLS.Tests
 			test.Finished += (s, e) => finished.Set();
 
 			test.Run();
-			// Each worker clears the flag as it starts; once Done moves, the loop is running.
+			// Once Done moves, the loop is running.
 			while (test.Done == 0)
 			{
 				Thread.Sleep(1);
