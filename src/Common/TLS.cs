@@ -40,15 +40,11 @@ namespace Common
 		{
 			get
 			{
-				ICollection<DATA> res = null;
-
 				// Locked so the snapshot does not race with a copy being published.
 				lock (_Key)
 				{
-					res = new List<DATA>(_List.Values);
+					return new List<DATA>(_List.Values);
 				}
-
-				return res;
 			}
 		}
 
