@@ -91,8 +91,7 @@ namespace TLS
 
 		public Action[] CreateActions(WorkDelegate work)
 		{
-			int n = Environment.ProcessorCount;
-			Action[] codes = new Action[n];
+			Action[] codes = new Action[Environment.ProcessorCount];
 
 			for (int i = 0; i < codes.Length; i++)
 			{
@@ -123,8 +122,7 @@ namespace TLS
 
 		protected Action[] CreateActions(WorkDelegate<State> work)
 		{
-			int n = Environment.ProcessorCount;
-			Action[] codes = new Action[n];
+			Action[] codes = new Action[Environment.ProcessorCount];
 
 			for (int i = 0; i < codes.Length; i++)
 			{
